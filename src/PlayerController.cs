@@ -22,7 +22,7 @@ public class PlayerController : MonoBehaviour
     }
     private void OnDestroy()
     {
-        Instance = null;
+        if (Instance == this) Instance = null;
     }
     #endregion
 
@@ -184,7 +184,7 @@ public class PlayerController : MonoBehaviour
 
     void MoveForwardAuto()
     {
-        float multiplier = moveForwardSpeed * forwardRunMultiplier * Time.deltaTime;
+        float multiplier = moveForwardSpeed * Time.deltaTime;
         if (isRunning)
             multiplier *= forwardRunMultiplier;
 

@@ -40,16 +40,22 @@ public class StageTests
     }
 
     [Fact]
-    public void ThePlayerWalksForwardOnItsOwnAndRunsFasterWithALoopingCaseSound()
+    public void ThePlayerWalksForwardAtMoveForwardSpeedAndRunsAtItsMultiplierWithALoopingCaseSound()
     {
         player.SetShouldMoveForwardAuto(true);
         Scenes.Wait(1);
-        float walked = player.transform.position.z;
-        Assert.True(walked > 0);
+        Assert.Equal(5, player.transform.position.z, 3);
         player.SetIsRunning(true);
         Scenes.Wait(4);
-        Assert.True(player.transform.position.z - walked > 4 * walked);
+        Assert.Equal(45, player.transform.position.z, 3);
         Assert.Single(SoundManager.Instance.GetComponents<AudioSource>(), s => s.clip.name.StartsWith("Case") && s.isPlaying);
+    }
+
+    [Fact]
+    public void ASecondPlayerDestroysItselfAndLeavesTheFirstAsTheInstance()
+    {
+        new GameObject("Second Player").AddComponent<PlayerController>();
+        Assert.Same(player, PlayerController.Instance);
     }
 
     [Fact]
