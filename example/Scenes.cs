@@ -33,7 +33,7 @@ public static class Scenes
 
     public static void Lobby()
     {
-        // The lobby updates before the dialogue, so the click that closes it picks no mask.
+        // Updated before the dialogue, so the click that closes it picks no mask.
         var lobby = Add<LobbyManager>("Lobby Manager");
         Add<Camera>("Main Camera").gameObject.tag = "MainCamera";
         var startLight = Add<Light>("Start Light");

@@ -65,4 +65,12 @@ public class LobbyTests
         Scenes.Wait(0.02f);
         Assert.Equal("Stage2", asked);
     }
+
+    [Fact]
+    public void TheStartFeedsTypedInputAndAClickedMaskLeadsOnToTheStage()
+    {
+        System.Console.SetIn(new System.IO.StringReader("wait 1\nmouse 192 300\nclick\nclick\nwait 0.2\nclick\n"));
+        Program.Main(new[] { "lobby" });
+        Assert.NotNull(PlayerController.Instance);
+    }
 }

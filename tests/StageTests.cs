@@ -20,7 +20,7 @@ public class StageTests
         Input.SetAxis("Mouse X", 100);
         Input.SetAxis("Mouse Y", 100);
         Scenes.Wait(1);
-        // Mouse up looks up: 30 degrees right and 15 up, the limits.
+        // Mouse up looks up: 30 degrees right and 15 up are the limits.
         Assert.Equal("(0.48, 0.26, 0.84)", player.transform.forward.ToString());
     }
 

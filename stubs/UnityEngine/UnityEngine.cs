@@ -259,7 +259,7 @@ public static class Physics
         {
             var toCentre = collider.transform.position - ray.origin;
             float along = Vector3.Dot(toCentre, ray.direction);
-            // A ray that misses takes the root of a negative number: NaN fails the test below.
+            // A miss takes the root of a negative number: NaN fails the test below.
             float distance = along - MathF.Sqrt(collider.radius * collider.radius - Vector3.Dot(toCentre, toCentre) + along * along);
             if (distance >= 0 && distance <= maxDistance)
             {
