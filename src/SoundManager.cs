@@ -9,7 +9,6 @@ public class SoundManager : MonoBehaviour
     public static SoundManager Instance { get; private set; }
     private void Awake()
     {
-        // A second instance destroys its own GameObject and the first one stays.
         if (Instance != null && Instance != this)
         {
             Debug.LogError("Sound Manager instance already exists!");
@@ -20,10 +19,7 @@ public class SoundManager : MonoBehaviour
     }
     private void OnDestroy()
     {
-        if (Instance == this)
-        {
-            Instance = null;
-        }
+        if (Instance == this) Instance = null;
     }
 
     public AudioSource CreateAudioSource(AudioClip clip, bool loop, float volume)

@@ -5,10 +5,10 @@ using UnityEngine.Experimental.GlobalIllumination;
 /// Moves along world x between minBounds and maxBounds, driven by values on -1..1. It also tracks
 /// whether an object whose root has tagToDetect is inside its trigger.
 /// </summary>
-[RequireComponent(typeof(SpotLight))]
+[RequireComponent(typeof(Light))]
 public class SpotLightController : MonoBehaviour
 {
-    [SerializeField] private SpotLight spotLight;
+    [SerializeField] private Light spotLight;
     [SerializeField] private float minBounds = -10.0f;
     [SerializeField] private float maxBounds = 10.0f;
     [SerializeField] private float movementSpeed = 3.0f;
@@ -50,6 +50,7 @@ public class SpotLightController : MonoBehaviour
     public void SetLightPositionInstant(float value)
     {
         moveToTarget = false;
+        audioSource?.Stop();
         value = Mathf.Clamp(value, -1.0f, 1.0f);
         // Maps -1..1 to 0..1 for the Lerp. With bounds -10..10, a value of 0.5 becomes 0.75, so x
         // = 5.

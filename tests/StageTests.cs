@@ -85,14 +85,14 @@ public class StageTests
     {
         Scenes.Wait(0.1f);
         Assert.True(spotlight.IsActorInRange);
+        spotlight.SetLightPositionSmooth(-0.5f);
+        var craneSound = Assert.Single(SoundManager.Instance.GetComponents<AudioSource>(), s => s.clip.name == "Crane" && s.isPlaying);
         spotlight.SetLightPositionInstant(2);
         new GameObject("Prop").AddComponent<Collider>().transform.position = spotlight.transform.position;
         Scenes.Wait(0.02f);
-        Assert.Equal((10, 1, false), (spotlight.transform.position.x, spotlight.GetPercentageInBounds(), spotlight.IsActorInRange));
+        Assert.Equal((10, 1, false, false), (spotlight.transform.position.x, spotlight.GetPercentageInBounds(), spotlight.IsActorInRange, craneSound.isPlaying));
 
         spotlight.SetLightPositionSmooth(-0.5f);
-        var craneSound = Assert.Single(SoundManager.Instance.GetComponents<AudioSource>(), s => s.clip.name == "Crane");
-        Assert.True(craneSound.isPlaying);
         Scenes.Wait(5.1f);
         Assert.Equal(-0.5f, spotlight.GetPercentageInBounds(), 0.03f);
         Assert.False(craneSound.isPlaying);
