@@ -60,7 +60,7 @@ public class PlayerController : MonoBehaviour
     void Start()
     {
         initForward = transform.forward;
-        initForward.y = 0; // Since we want to move horzinazontally
+        initForward.y = 0; // Since we want to move horizontally
         initRot = transform.rotation;
 
         // Footsteps need both clips. Without them no source is made and HandleMovementSFX never
@@ -154,9 +154,9 @@ public class PlayerController : MonoBehaviour
             {
                 if (Mathf.Abs(rx) > 0.001f)
                 {
-                    float handsDeltaAngle = rx * horizontalRotSpeed * Time.deltaTime;
+                    float horizontalDeltaAngle = rx * horizontalRotSpeed * Time.deltaTime;
                     horizontalAngle = Mathf.Clamp(
-                        horizontalAngle + handsDeltaAngle,
+                        horizontalAngle + horizontalDeltaAngle,
                         -horizontalAngleLimit,
                         horizontalAngleLimit);
                 }
